@@ -6,8 +6,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ElleTia.Shared;
-using ElleTia.Enum;
 using System.Drawing.Drawing2D;
 
 namespace ElleTia.Framework.GraphicExtensions

@@ -138,11 +138,11 @@ namespace ElleTia.Framework.Filtering
             float L2 = (x2 - x1) * (x2 - x0) * (x2 - x3);
             float L3 = (x3 - x1) * (x3 - x2) * (x3 - x0);
             // The three lines use the derivative of (x−a)(x−b)(x−c), which is 3x² − 2x(a+b+c) +
-            // (ab+bc+ca), for each basis.
+            // (ab+bc+ca), for each basis, weighted by its y as in LagrangeInterpolation.
             float result = 
-                x*x * (3/L0+3/L1+3/L2+3/L3)
-                -2 * x*((x1+x2+x3)/L0+ (x0 + x2 + x3) / L1 + (x0 + x1 + x3) / L2 + (x0 + x1 +x2) / L3)
-                + (x1 * x2 + x2 * x3 + x3 * x1)/L0 + (x0 * x2 + x2 * x3 + x3 * x0) / L1 + (x1 * x3 + x3 * x0 + x0 * x1) / L2 + (x0 * x1 + x1 * x2 + x2 * x0) / L3;
+                x*x * (3*y0/L0+3*y1/L1+3*y2/L2+3*y3/L3)
+                -2 * x*(y0*(x1+x2+x3)/L0+ y1*(x0 + x2 + x3) / L1 + y2*(x0 + x1 + x3) / L2 + y3*(x0 + x1 +x2) / L3)
+                + y0*(x1 * x2 + x2 * x3 + x3 * x1)/L0 + y1*(x0 * x2 + x2 * x3 + x3 * x0) / L1 + y2*(x1 * x3 + x3 * x0 + x0 * x1) / L2 + y3*(x0 * x1 + x1 * x2 + x2 * x0) / L3;
             // A NaN result is reported as 0.
             if (float.IsNaN(result))
                 return 0;

@@ -115,9 +115,11 @@ namespace ElleTia.Framework.GraphicExtensions
 
         public CLUTAdapter Clone()
         {
-            // The dictionary is copied afterwards, so stops added with AddColor carry over.
+            // The dictionary is copied afterwards and the table rebuilt from it, so stops added
+            // with AddColor carry over.
             CLUTAdapter newClut = new CLUTAdapter(Min, Max, colorList);
             newClut.colorDictionary = new Dictionary<float, Color>(colorDictionary);
+            newClut.MakeRGBATable();
             return newClut;
         }
 

@@ -184,10 +184,9 @@ namespace ElleTia.Framework.GraphicExtensions
         public void ScaleAtCenter(float r)
         {
             // Keeps the screen center fixed. The visible width in image units is
-            // ScreenWidth/DrawScale, and the origin moves by (1-r)/2 of it. For example, with a
-            // 400 px screen, scale 1 and r=2, the origin moves by 400*(-0.5) = -100?; in fact the
-            // shift is 400*(1-2)*0.5 = -200 in image units before the scale is doubled.
-            float ddeltaR = (1.0f - r) * 0.5f; // 設定したスケール比を実際の値に修正している。
+            // ScreenWidth/DrawScale, and the origin moves by (1-1/r)/2 of it. For example, with a
+            // 400 px screen, scale 1 and r=2, the origin moves by 400*0.25 = 100 in image units.
+            float ddeltaR = (1.0f - 1.0f / r) * 0.5f; // 設定したスケール比を実際の値に修正している。
             float deltaWidth = this.ScreenWidth / this.DrawScale * ddeltaR;
             float deltaHeight = this.ScreenHeight / this.DrawScale * ddeltaR;
 
@@ -1839,7 +1838,7 @@ namespace ElleTia.Framework.GraphicExtensions
 
             using (Graphics g = Graphics.FromImage(this.graphicsBuffer))
             {
-                g.DrawRectangle(p, new Rectangle(pictureP1, new Size(pictureP2.X - pictureP1.X, pictureP2.Y - pictureP1.Y)));
+                g.FillRectangle(new SolidBrush(p.Color), new Rectangle(pictureP1, new Size(pictureP2.X - pictureP1.X, pictureP2.Y - pictureP1.Y)));
             }
         }
 
@@ -1861,7 +1860,7 @@ namespace ElleTia.Framework.GraphicExtensions
 
             using (Graphics g = Graphics.FromImage(this.graphicsBuffer))
             {
-                g.DrawRectangle(p, np1[0], np1[1], np2[0] - np1[0], np2[1] - np1[1]);
+                g.FillRectangle(new SolidBrush(p.Color), np1[0], np1[1], np2[0] - np1[0], np2[1] - np1[1]);
             }
         }
 

@@ -132,12 +132,11 @@ namespace ElleTia.Framework.GraphicExtensions
             return ZeroPoint[0] + realLocation * PixelSpacing[0];
         }
         /// <summary>
-        /// Measured down from the top margin, so it does not invert the mapping used by
-        /// GetLocationInBitmapY.
+        /// Measured up from the bottom of the plot area, the inverse of GetLocationInBitmapY.
         /// </summary>
         public float GetValueY(int mouseLocY)
         {
-            int realLocation = mouseLocY - MarginTop;
+            int realLocation = MarginTop + GraphHeight - mouseLocY;
             return ZeroPoint[1] + realLocation * PixelSpacing[1];
         }
 
@@ -193,8 +192,7 @@ namespace ElleTia.Framework.GraphicExtensions
                 AutoAxis(x, y);
             }
             List<PointF> points = new List<PointF>();
-            // Stops one short of the end, so the last sample is not plotted.
-            for (int i = 0; i < x.Length - 1; i++)
+            for (int i = 0; i < x.Length; i++)
             {
                 float locX = GetLocationInBitmapX(x[i]);
                 float locY = GetLocationInBitmapY(y[i]);
@@ -225,8 +223,7 @@ namespace ElleTia.Framework.GraphicExtensions
                     //Calculate intepolated points
                     foreach (PointF point in GetPoints(quantity, p1, p2))
                     {
-                        // Dots are always blue; the pen argument is not used for drawing.
-                        g.FillEllipse(Brushes.Blue, point.X, point.Y, size, size);
+                        g.FillEllipse(new SolidBrush(p.Color), point.X, point.Y, size, size);
                     }
                 }
             }
@@ -349,7 +346,8 @@ namespace ElleTia.Framework.GraphicExtensions
 
         /// <summary>
         /// Labels each axis with its origin value and the value at pixel MarginBottom +
-        /// GraphHeight; ZeroPoint and PixelSpacing must be set.
+        /// GraphHeight for X and at the top of the frame for Y; ZeroPoint and PixelSpacing must
+        /// be set.
         /// </summary>
         public void DrawAxis(Pen p, Font fnt, string labelFormatX = "E2", string labelFormatY = "E2")
         {
@@ -361,7 +359,7 @@ namespace ElleTia.Framework.GraphicExtensions
             new float[]
             {
                 ZeroPoint[1],
-                GetValueY(MarginBottom + GraphHeight),
+                GetValueY(MarginTop),
             },
             p, fnt, labelFormatX, labelFormatY);
         }

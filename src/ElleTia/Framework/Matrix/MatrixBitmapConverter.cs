@@ -108,20 +108,20 @@ namespace ElleTia.Framework.Matrix
             {
                 for (int x = 0; x < columns; x++)
                 {
-                    // The first matrix goes to byte 0. ConvertToRGB reads byte 0 back into its
-                    // first matrix, so the two round-trip in the same order.
-                    all_bytes[(x + y * columns) * 4] = r[y, x];
+                    // Blue goes to byte 0 and red to byte 2, the B, G, R memory order that
+                    // ConvertToRGB reads back.
+                    all_bytes[(x + y * columns) * 4] = b[y, x];
                     all_bytes[(x + y * columns) * 4 + 1] = g[y, x];
-                    all_bytes[(x + y * columns) * 4 + 2] = b[y, x];
+                    all_bytes[(x + y * columns) * 4 + 2] = r[y, x];
 
 
                 }
             }
 
             {
-                // The bitmap's own pixel format may differ; LockBits with Format32bppRgb exposes
-                // the pixels as 4 bytes each, with the fourth byte ignored.
-                Bitmap bm = new Bitmap(columns, rows);
+                // Made and locked as Format32bppRgb: 4 bytes per pixel, with the fourth byte
+                // ignored, so the pixels are opaque.
+                Bitmap bm = new Bitmap(columns, rows, PixelFormat.Format32bppRgb);
 
 
                 BitmapData bm_data_Q = bm.LockBits(new Rectangle(0, 0, columns, rows), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
@@ -146,7 +146,7 @@ namespace ElleTia.Framework.Matrix
         {
 
             // matrix must hold rows*columns*4 bytes in B, G, R, X order.
-            Bitmap bm = new Bitmap(columns, rows);
+            Bitmap bm = new Bitmap(columns, rows, PixelFormat.Format32bppRgb);
 
 
             BitmapData bm_data_Q = bm.LockBits(new Rectangle(0, 0, columns, rows), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
@@ -446,9 +446,9 @@ namespace ElleTia.Framework.Matrix
                     // alpha is expected within 0..1.
                     if (mask_matrix[i,j]!=0)
                     {
-                        all_bytes[(j + i * columns) * 4] = (byte)(p * alpha + r * (1.0f - alpha));
+                        all_bytes[(j + i * columns) * 4] = (byte)(p * alpha + b * (1.0f - alpha));
                         all_bytes[(j + i * columns) * 4 + 1] = (byte)(p * alpha + g * (1.0f - alpha));
-                        all_bytes[(j + i * columns) * 4 + 2] = (byte)(p * alpha + b * (1.0f - alpha));
+                        all_bytes[(j + i * columns) * 4 + 2] = (byte)(p * alpha + r * (1.0f - alpha));
 
                     }
                     else
@@ -463,7 +463,7 @@ namespace ElleTia.Framework.Matrix
             }
 
             {
-                Bitmap bm = new Bitmap(columns, rows);
+                Bitmap bm = new Bitmap(columns, rows, PixelFormat.Format32bppRgb);
 
 
                 BitmapData bm_data_Q = bm.LockBits(new Rectangle(0, 0, columns, rows), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
@@ -532,11 +532,10 @@ namespace ElleTia.Framework.Matrix
                 for (int j = 0; j < Width; j++)
                 {
 
-                    // The first matrix takes byte 0 of each pixel. This matches the byte order
-                    // ConvertToBitmap(byte[,],…) writes.
-                    matrixR[i, j] = bits[m];
+                    // Bytes are B, G, R in memory, the order ConvertToBitmap(byte[,],…) writes.
+                    matrixR[i, j] = bits[m + 2];
                     matrixG[i, j] = bits[m + 1];
-                    matrixB[i, j] = bits[m + 2];
+                    matrixB[i, j] = bits[m];
 
                     m += 4;
                 }

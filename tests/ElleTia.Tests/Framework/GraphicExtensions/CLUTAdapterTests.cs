@@ -25,5 +25,17 @@ namespace ElleTia.Tests.Framework.GraphicExtensions
                 Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(0, 1).ToArgb());
             }
         }
+
+        [Fact]
+        public void CloneGivesTheSameColoursAsItsOriginal()
+        {
+            var clut = new CLUTAdapter(0, 10, ColorPreset.Rainbow);
+            clut.AddColor(20, Color.White);
+
+            CLUTAdapter clone = clut.Clone();
+
+            Assert.Equal(Color.White.ToArgb(), clone.GetColor(20f).ToArgb());
+            Assert.Equal(clut.GetColor(5f).ToArgb(), clone.GetColor(5f).ToArgb());
+        }
     }
 }

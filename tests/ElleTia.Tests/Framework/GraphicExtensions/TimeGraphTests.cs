@@ -1,0 +1,66 @@
+using ElleTia.Framework.GraphicExtensions;
+using System.Drawing;
+using Xunit;
+
+namespace ElleTia.Tests.Framework.GraphicExtensions
+{
+    public class TimeGraphTests
+    {
+        [Fact]
+        public void DrawLineGraphPlotsEverySampleInThePensColour()
+        {
+            var graph = new TimeGraph(400, 300);
+            graph.Clear();
+            graph.SetAxis(0, 10, 0, 10);
+
+            graph.DrawLineGraph(new float[] { 0, 5, 10 }, new float[] { 0, 10, 0 }, Pens.Red);
+
+            // A point on the falling half, between the samples at 5 and 10.
+            int x = (int)graph.GetLocationInBitmapX(7.5f);
+            int y = (int)graph.GetLocationInBitmapY(5f);
+            bool red = false;
+            for (int dx = -3; dx <= 3; dx++)
+            {
+                for (int dy = -3; dy <= 3; dy++)
+                {
+                    red |= graph.CanvasBase.GetPixel(x + dx, y + dy).ToArgb() == Color.Red.ToArgb();
+                }
+            }
+            Assert.True(red);
+        }
+
+        [Fact]
+        public void GetValueInGraphInvertsTheBitmapLocation()
+        {
+            var graph = new TimeGraph(400, 300);
+            graph.SetAxis(0, 10, 0, 10);
+
+            Assert.Equal(10f, graph.GetValueInGraph(210, (int)graph.GetLocationInBitmapY(10))[1], 3);
+            Assert.Equal(0f, graph.GetValueInGraph(210, (int)graph.GetLocationInBitmapY(0))[1], 3);
+            Assert.Equal(5f, graph.GetValueInGraph((int)graph.GetLocationInBitmapX(5), 150)[0], 3);
+        }
+
+        [Fact]
+        public void DrawAxisPutsTheTopYLabelAtTheTopOfTheFrame()
+        {
+            var graph = new TimeGraph(400, 300);
+            graph.MarginLeft = 80;
+            graph.MarginBottom = 40;
+            graph.Height = 300;
+            graph.Width = 400;
+            graph.SetAxis(0, 10, 0, 10);
+
+            graph.DrawAxis(Pens.Red, new Font(FontFamily.GenericSansSerif, 10));
+
+            bool label = false;
+            for (int x = 0; x < graph.MarginLeft - 5; x++)
+            {
+                for (int y = 0; y < graph.MarginTop + 10; y++)
+                {
+                    label |= graph.CanvasBase.GetPixel(x, y).R > 200 && graph.CanvasBase.GetPixel(x, y).G < 100;
+                }
+            }
+            Assert.True(label);
+        }
+    }
+}

@@ -27,7 +27,7 @@ namespace ElleTia.Common
             // absent.
             var dateStr = DateTime.Now.ToString("ddmmssffff");
 
-            return directory + @"\" + dateStr + ".csv";
+            return Path.Combine(directory, dateStr + ".csv");
         }
 
         public static string TemporaryFileDirectory
@@ -35,7 +35,7 @@ namespace ElleTia.Common
             get
             {
                
-                return System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory) + @"\debugData";
+                return Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory), "debugData");
             }
         }
 

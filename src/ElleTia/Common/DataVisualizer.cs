@@ -10,8 +10,8 @@ namespace ElleTia.Common
     public class DataVisualizer
     {
         // DIR
-        private static string VisualizerPath = @"F:\Repository\UTLILITY\dataVisualizer\DataVisualizer.exe";
-        private static string GraphVisualizePath= @"C:\Users\melvelio\source\repos\DataVisualizer\GraphVisualizer\bin\Release\GraphVisualizer.exe";
+        private static string VisualizerPath = System.Environment.GetEnvironmentVariable("ELLETIA_VISUALIZER") ?? @"F:\Repository\UTLILITY\dataVisualizer\DataVisualizer.exe";
+        private static string GraphVisualizePath= System.Environment.GetEnvironmentVariable("ELLETIA_GRAPHVISUALIZER") ?? @"C:\Users\melvelio\source\repos\DataVisualizer\GraphVisualizer\bin\Release\GraphVisualizer.exe";
 
         private static string Channnel = "DebugChannel";
 

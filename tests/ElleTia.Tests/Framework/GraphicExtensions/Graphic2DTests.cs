@@ -31,5 +31,75 @@ namespace ElleTia.Tests.Framework.GraphicExtensions
             Assert.Equal(Color.Red.ToArgb(), g2d.graphicsBuffer.GetPixel(20, 20).ToArgb());
             Assert.Equal(Color.Lime.ToArgb(), g2d.graphicsBuffer.GetPixel(60, 60).ToArgb());
         }
+
+        private static Bitmap Filled(int width, int height, Color color)
+        {
+            var bmp = new Bitmap(width, height);
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(color);
+            }
+            return bmp;
+        }
+
+        [Fact]
+        public void LayersCompositeInOrderAndTheViewMapsBothWays()
+        {
+            var g2d = new Graphic2D();
+            g2d.ChangeScreenSize(800, 600);
+            g2d.AutoScale(400, 100);
+            Assert.Equal(2f, g2d.DrawScale);
+
+            g2d.DrawBitmap(Filled(400, 100, Color.Red), 0);
+            g2d.DrawBitmap(Filled(10, 10, Color.Blue), 1);
+            Bitmap canvas = g2d.GetCanvasFull();
+            Assert.Equal(Color.Blue.ToArgb(), canvas.GetPixel(5, 5).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), canvas.GetPixel(100, 100).ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), canvas.GetPixel(100, 300).ToArgb());
+
+            g2d.DrawPositionX = 10;
+            float[] screen = g2d.GetPictureLocation2D(g2d.GetVoxelCoordinate(30, 40, 0));
+            Assert.Equal(30f, screen[0], 3);
+            Assert.Equal(40f, screen[1], 3);
+        }
+
+        [Fact]
+        public void GetScreenShotCropsTheImageArea()
+        {
+            var g2d = new Graphic2D();
+            g2d.ChangeScreenSize(100, 100);
+            g2d.AutoScale(20, 10);
+            g2d.DrawBitmap(Filled(20, 10, Color.Red));
+
+            Bitmap shot = g2d.GetScreenShot();
+
+            Assert.Equal(new Size(100, 50), shot.Size);
+            Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(99, 49).ToArgb());
+        }
+
+        [Fact]
+        public void ColorBarAndStringsLandInTheOverlay()
+        {
+            var g2d = new Graphic2D();
+            g2d.ChangeScreenSize(200, 400);
+            g2d.DrawBitmap(Filled(200, 400, Color.Black));
+
+            g2d.DrawColorBar(new CLUTAdapter(0, 100, ColorPreset.Rainbow), "bar", 30, 50);
+            g2d.DrawString("text", new Point(100, 10), new Font(FontFamily.GenericSansSerif, 12), Brushes.White);
+
+            // The bar's first row sits under the title, 50 + font 10 + gap 50 pixels down.
+            Assert.Equal(Color.Red.ToArgb(), g2d.ColorBarBuffer.GetPixel(40, 110).ToArgb());
+            Bitmap canvas = g2d.GetCanvasFull();
+            Assert.Equal(Color.Red.ToArgb(), canvas.GetPixel(40, 110).ToArgb());
+            bool text = false;
+            for (int x = 100; x < 140; x++)
+            {
+                for (int y = 10; y < 30; y++)
+                {
+                    text |= canvas.GetPixel(x, y).R > 128;
+                }
+            }
+            Assert.True(text);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ElleTia.Framework.GraphicExtensions;
 using System.Drawing;
 using Xunit;
@@ -61,6 +62,31 @@ namespace ElleTia.Tests.Framework.GraphicExtensions
                 }
             }
             Assert.True(label);
+        }
+
+        [Fact]
+        public void CalculateMaxMinUnitRoundsToAFewUnits()
+        {
+            TimeGraph.CalculateMaxMinUnit(37, 0, false, out float max, out float min, out float unit);
+
+            Assert.Equal(10f, unit);
+            Assert.Equal(0f, min);
+            Assert.Equal(40f, max);
+        }
+
+        [Fact]
+        public void AxisGoesOnTheBaseAndTheLegendOnTheOverlay()
+        {
+            var graph = new TimeGraph(400, 300);
+
+            graph.DrawAxis(new float[] { 0, 10 }, new float[] { 0, 10 }, Pens.Red, new Font(FontFamily.GenericSansSerif, 8));
+            graph.DrawLegend(new List<Pen> { Pens.Blue }, new List<string> { "a" }, new Font(FontFamily.GenericSansSerif, 8));
+
+            Assert.Equal(Color.Red.ToArgb(), graph.CanvasBase.GetPixel(graph.MarginLeft, 100).ToArgb());
+            Assert.NotEqual(Color.Blue.ToArgb(), graph.CanvasBase.GetPixel(35, 270).ToArgb());
+            Bitmap full = graph.GetCanvasFull();
+            Assert.Equal(Color.Blue.ToArgb(), full.GetPixel(35, 270).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), full.GetPixel(graph.MarginLeft, 100).ToArgb());
         }
     }
 }

@@ -34,12 +34,35 @@ namespace ElleTia.Tests.Framework.Matrix
         }
 
         [Fact]
-        public void ConvertedBitmapsAreOpaque()
+        public void ConvertToBitmapStretchesTheRangeToOpaqueGreys()
         {
-            Bitmap bmp = MatrixBitmapConverter.ConvertToBitmap(new short[,] { { 0, 10 } });
+            Bitmap bmp = MatrixBitmapConverter.ConvertToBitmap(new short[,] { { 100, 150, 200 } });
 
             Assert.Equal(Color.FromArgb(255, 0, 0, 0).ToArgb(), bmp.GetPixel(0, 0).ToArgb());
-            Assert.Equal(Color.FromArgb(255, 255, 255, 255).ToArgb(), bmp.GetPixel(1, 0).ToArgb());
+            Assert.Equal(Color.FromArgb(255, 127, 127, 127).ToArgb(), bmp.GetPixel(1, 0).ToArgb());
+            Assert.Equal(Color.FromArgb(255, 255, 255, 255).ToArgb(), bmp.GetPixel(2, 0).ToArgb());
+        }
+
+        [Fact]
+        public void MaskToBitmapColoursMarkedPixelsFaintly()
+        {
+            Bitmap mask = MatrixBitmapConverter.MaskToBitmap(new short[,] { { 1, 0 } }, 255, 0, 0);
+
+            Assert.Equal(Color.FromArgb(60, 255, 0, 0).ToArgb(), mask.GetPixel(0, 0).ToArgb());
+            Assert.Equal(0, mask.GetPixel(1, 0).A);
+        }
+
+        [Fact]
+        public void ConvertToByteReadsBlueGreenRed()
+        {
+            using (var bmp = new Bitmap(1, 1))
+            {
+                bmp.SetPixel(0, 0, Color.FromArgb(10, 20, 30));
+
+                byte[] bytes = MatrixBitmapConverter.ConvertToByte(bmp);
+
+                Assert.Equal(new byte[] { 30, 20, 10 }, new[] { bytes[0], bytes[1], bytes[2] });
+            }
         }
     }
 }

@@ -345,16 +345,15 @@ namespace ElleTia.Framework.GraphicExtensions
         }
 
         /// <summary>
-        /// Labels each axis with its origin value and the value at pixel MarginBottom +
-        /// GraphHeight for X and at the top of the frame for Y; ZeroPoint and PixelSpacing must
-        /// be set.
+        /// Labels each axis with its origin value and the value at the right end of the frame
+        /// for X and at the top of the frame for Y; ZeroPoint and PixelSpacing must be set.
         /// </summary>
         public void DrawAxis(Pen p, Font fnt, string labelFormatX = "E2", string labelFormatY = "E2")
         {
             DrawAxis(new float[]
             {
                 ZeroPoint[0],
-                GetValueX(MarginBottom + GraphHeight),
+                GetValueX(MarginLeft + GraphWidth),
             },
             new float[]
             {

@@ -42,7 +42,7 @@ namespace ElleTia.Tests.Framework.GraphicExtensions
         }
 
         [Fact]
-        public void DrawAxisPutsTheTopYLabelAtTheTopOfTheFrame()
+        public void DrawAxisLabelsTheTopOfYAndTheRightEndOfX()
         {
             var graph = new TimeGraph(400, 300);
             graph.MarginLeft = 80;
@@ -53,15 +53,23 @@ namespace ElleTia.Tests.Framework.GraphicExtensions
 
             graph.DrawAxis(Pens.Red, new Font(FontFamily.GenericSansSerif, 10));
 
+            Assert.True(HasRedLabel(graph.CanvasBase, 0, graph.MarginLeft - 5, 0, graph.MarginTop + 10));
+            int right = graph.MarginLeft + graph.GraphWidth;
+            int below = graph.MarginTop + graph.GraphHeight + 5;
+            Assert.True(HasRedLabel(graph.CanvasBase, right - 10, graph.Width, below, graph.Height));
+        }
+
+        private static bool HasRedLabel(Bitmap bmp, int x0, int x1, int y0, int y1)
+        {
             bool label = false;
-            for (int x = 0; x < graph.MarginLeft - 5; x++)
+            for (int x = x0; x < x1; x++)
             {
-                for (int y = 0; y < graph.MarginTop + 10; y++)
+                for (int y = y0; y < y1; y++)
                 {
-                    label |= graph.CanvasBase.GetPixel(x, y).R > 200 && graph.CanvasBase.GetPixel(x, y).G < 100;
+                    label |= bmp.GetPixel(x, y).R > 200 && bmp.GetPixel(x, y).G < 100;
                 }
             }
-            Assert.True(label);
+            return label;
         }
 
         [Fact]

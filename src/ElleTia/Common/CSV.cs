@@ -22,10 +22,9 @@ namespace ElleTia.Common
 
             }
 
-            // Lowercase "mm" is minutes, not month. The name is day, minute, second and
-            // ten-thousandths, so day 15 at 10:42:07.1234 gives "1542071234". Hour and month are
-            // absent.
-            var dateStr = DateTime.Now.ToString("ddmmssffff");
+            // The name runs from the year down to ten-thousandths of a second, so 15 March 2026 at
+            // 10:42:07.1234 gives "202603151042071234".
+            var dateStr = DateTime.Now.ToString("yyyyMMddHHmmssffff");
 
             return Path.Combine(directory, dateStr + ".csv");
         }
@@ -51,33 +50,33 @@ namespace ElleTia.Common
                 }
 
 
-                StreamWriter sw = new StreamWriter(filename);
-
-
-                // write matrix
-                int rows = matrix.GetLength(0);
-                int columns = matrix.GetLength(1);
-                // Rows end with CRLF and the last column has no trailing comma, so a 2x3 matrix
-                // gives two lines of three fields. A zero-column matrix throws at [i, -1], and the
-                // exception is swallowed.
-                for (int i = 0; i < rows; i++)
+                using (StreamWriter sw = new StreamWriter(filename))
                 {
-                    // print format
-
-                    for (int j = 0; j < columns - 1; j++)
+                    // write matrix
+                    int rows = matrix.GetLength(0);
+                    int columns = matrix.GetLength(1);
+                    // Rows end with CRLF and the last column has no trailing comma, so a 2x3
+                    // matrix gives two lines of three fields. A zero-column matrix throws at
+                    // [i, -1], and the exception is swallowed after the file is closed.
+                    for (int i = 0; i < rows; i++)
                     {
-                        // Numbers use the current culture's formatting, so the decimal separator
-                        // follows the machine's settings.
-                        sw.Write("{0},", matrix[i, j]);
+                        // print format
+
+                        for (int j = 0; j < columns - 1; j++)
+                        {
+                            // Numbers use the current culture's formatting, so the decimal
+                            // separator follows the machine's settings.
+                            sw.Write("{0},", matrix[i, j]);
+                        }
+
+                        sw.Write("{0}", matrix[i, columns - 1]);
+
+                        sw.Write("\r\n");
+
                     }
 
-                    sw.Write("{0}", matrix[i, columns - 1]);
-
-                    sw.Write("\r\n");
-
+                    sw.Close();
                 }
-
-                sw.Close();
 
             }
             catch

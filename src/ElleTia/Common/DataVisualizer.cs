@@ -5,7 +5,7 @@ namespace ElleTia.Common
 {
     /// <summary>
     /// Writes a matrix to a new CSV file in the desktop debugData folder, then starts an external
-    /// viewer with that file path as its only argument.
+    /// viewer with that file path, quoted, as its only argument.
     /// </summary>
     public class DataVisualizer
     {
@@ -19,7 +19,7 @@ namespace ElleTia.Common
         {
             var path = CSV.GetDebugOutputFilePath();
             CSV.Write(path, matrix);
-            System.Diagnostics.Process.Start(VisualizerPath, path);
+            System.Diagnostics.Process.Start(VisualizerPath, "\"" + path + "\"");
         }
 
         public static void Visualize(byte[,] matrix)
@@ -28,7 +28,7 @@ namespace ElleTia.Common
             // ends every row with a comma.
             var path = CSV.GetDebugOutputFilePath();
             CSV.Write(path, matrix);
-            System.Diagnostics.Process.Start(VisualizerPath, path);
+            System.Diagnostics.Process.Start(VisualizerPath, "\"" + path + "\"");
         }
 
         public static void Visualize<T>(T[,] matrix)
@@ -36,7 +36,7 @@ namespace ElleTia.Common
             var path = CSV.GetDebugOutputFilePath();
             CSV.Write(path, matrix);
 
-            System.Diagnostics.Process.Start(VisualizerPath, path);
+            System.Diagnostics.Process.Start(VisualizerPath, "\"" + path + "\"");
         }
         public static void Visualize<T>(T[] matrix)
         {
@@ -44,7 +44,7 @@ namespace ElleTia.Common
             CSV.Write(path, matrix);
 
             // One-dimensional data opens in the graph viewer, not the matrix viewer.
-            System.Diagnostics.Process.Start(GraphVisualizePath, path);
+            System.Diagnostics.Process.Start(GraphVisualizePath, "\"" + path + "\"");
         }
 
 

@@ -13,8 +13,9 @@ namespace ElleTia.Framework
         // convert the work-time string into the sec type int.
         public static int WorkHourString2int( string str)
         {
-            // "1h2m3s" splits into "1", "2", "3", "". Input with fewer than two parts returns 0.
-            // Each part must parse as an int, or this throws.
+            // "1h2m3s" splits into "1", "2", "3", "". Input with fewer than two parts returns 0,
+            // and "1h2" with no third part counts 0 seconds. Each part must parse as an int, or
+            // this throws.
             char[] delimiter = { 'h', 'H','m','M','s','S' };
             string[] array = str.Split(delimiter);
             if (array.Length<2)
@@ -24,7 +25,7 @@ namespace ElleTia.Framework
 
             int hour = int.Parse(array[0]);
             int min = int.Parse(array[1]);
-            int sec = int.Parse(array[2]);
+            int sec = array.Length > 2 ? int.Parse(array[2]) : 0;
 
             return hour * 3600+ min * 60 + sec;
 

@@ -15,14 +15,13 @@ namespace ElleTia.Common.DEBUG
         // CSVを出力する。
         public static string GetDebugOutputFilePath()
         {
-            // The debugData folder is not created here. Only the float[,] and List writers create
-            // it before opening the file.
+            // The debugData folder is created here, so every writer can open the returned path.
             var directory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory);
+            Directory.CreateDirectory(GetDebugOutputDirectory());
 
-            // "mm" is minutes and "y" is the year without leading zero. With no hour, month or
-            // fraction, two writes in the same second get the same name, and the later one
-            // overwrites.
-            var dateStr = DateTime.Now.ToString("ddmmssy");
+            // The name runs from the year down to ten-thousandths of a second, as in
+            // CSV.GetDebugOutputFilePath, so writes in the same second get different names.
+            var dateStr = DateTime.Now.ToString("yyyyMMddHHmmssffff");
 
             return directory + @"\debugData\" + dateStr + ".csv";
         }
@@ -34,7 +33,7 @@ namespace ElleTia.Common.DEBUG
 
         /// <summary>
         /// Each row ends with CRLF, with no comma after the last column. A zero-column matrix
-        /// throws, and the exception is swallowed.
+        /// throws, and the exception is swallowed after the file is closed.
         /// </summary>
         public static void Write(string filename, float[,] matrix)
         {
@@ -48,28 +47,28 @@ namespace ElleTia.Common.DEBUG
                 }
 
 
-                StreamWriter sw = new StreamWriter(filename);
-
-
-                // write matrix
-                int rows = matrix.GetLength(0);
-                int columns = matrix.GetLength(1);
-                for (int i = 0; i < rows; i++)
+                using (StreamWriter sw = new StreamWriter(filename))
                 {
-                    // print format
-
-                    for (int j = 0; j < columns - 1; j++)
+                    // write matrix
+                    int rows = matrix.GetLength(0);
+                    int columns = matrix.GetLength(1);
+                    for (int i = 0; i < rows; i++)
                     {
-                        sw.Write("{0},", matrix[i, j]);
+                        // print format
+
+                        for (int j = 0; j < columns - 1; j++)
+                        {
+                            sw.Write("{0},", matrix[i, j]);
+                        }
+
+                        sw.Write("{0}",matrix[i,columns-1]);
+
+                        sw.Write("\r\n");
+
                     }
-                    
-                    sw.Write("{0}",matrix[i,columns-1]);
 
-                    sw.Write("\r\n");
-
+                    sw.Close();
                 }
-
-                sw.Close();
 
 
 

@@ -71,9 +71,9 @@ namespace ElleTia.Framework.Filtering
         /// <returns>A smoothed array of floating-point values.</returns>
         public static float[] GaussianSmoothing(float[] matrix, int sigma)
         {
-            // A zero sigma returns null rather than an array.
+            // A zero sigma leaves the values as they are and returns a copy of them.
             if (sigma == 0)
-                return null;
+                return (float[])matrix.Clone();
 
             int width = matrix.Length;
             float[] destination = new float[width];

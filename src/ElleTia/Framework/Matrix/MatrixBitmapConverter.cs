@@ -398,6 +398,7 @@ namespace ElleTia.Framework.Matrix
 
 
             g.Dispose();
+            attributes.Dispose();
 
             return result;
 

@@ -22,7 +22,6 @@ namespace ElleTia.Tests.Framework.Filtering
             float[] smooth = Filtering1D.GaussianSmoothing(new float[] { 5, 5, 5, 5, 5, 5 }, 2);
 
             Assert.All(smooth, v => Assert.Equal(5f, v, 4));
-            Assert.Null(Filtering1D.GaussianSmoothing(new float[] { 5 }, 0));
         }
 
         [Fact]
@@ -44,6 +43,9 @@ namespace ElleTia.Tests.Framework.Filtering
             Assert.True(y[3] < 9 && y[2] > 0);
             Assert.Equal(y, xyz.Select(p => p[1]).ToArray());
             Assert.Equal(z, xyz.Select(p => p[2]).ToArray());
+            // A zero sigma leaves the curve as it is.
+            Assert.Equal(new float[] { 3, 9 }, Filtering1D.GaussianSmoothingXY(curve, 0)[3]);
+            Assert.Equal(curve[3], Filtering1D.GaussianSmoothingXYZ(curve, 0)[3]);
         }
 
         [Fact]

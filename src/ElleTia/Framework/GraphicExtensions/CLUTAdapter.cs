@@ -56,8 +56,8 @@ namespace ElleTia.Framework.GraphicExtensions
         private Dictionary<short, Color> lookupTabletest;
 
         /// <summary>
-        /// Sums the colour channels and converts both bounds, so a change of palette or range
-        /// changes the sum; different tables can still give the same sum.
+        /// Sums the colour channels of the stops and converts both bounds, so a change of palette,
+        /// stops or range changes the sum; different tables can still give the same sum.
         /// </summary>
         public int CheckSum
         {
@@ -65,7 +65,7 @@ namespace ElleTia.Framework.GraphicExtensions
             {
                 int sum = 0;
 
-                foreach (Color col in colorList)
+                foreach (Color col in colorDictionary.Values)
                 {
                     sum += col.A;
                     sum += col.R;
@@ -170,9 +170,11 @@ namespace ElleTia.Framework.GraphicExtensions
         /// </summary>
         public void AddColor(float value, Color col)
         {
+            // An empty or inverted range is opened by setting Min 1% of |Max| below Max, or 0.01
+            // below a Max of 0.
             if (Max <= Min)
             {
-                this.Min -= Max - (float)Math.Abs(Max) * 0.01f;
+                this.Min = Max - (Max != 0 ? (float)Math.Abs(Max) : 1f) * 0.01f;
             }
             float value01 = (value - _min) / (_max - _min);
             if (float.IsNaN(value01))
@@ -230,10 +232,10 @@ namespace ElleTia.Framework.GraphicExtensions
         private void MakeColorDictionary(List<Color> colorList)
         {
             // Places stops evenly, e.g. 5 colours at 0, 0.25, 0.5, 0.75 and 1. A single colour
-            // gives a step of infinity and a key of NaN.
+            // is placed at 0.
             int bin = colorList.Count;
 
-            float binSize = (float)1 / (bin - 1);
+            float binSize = (float)1 / Math.Max(bin - 1, 1);
             colorDictionary = new Dictionary<float, Color>();
             for (int j = 0; j < bin; j++)
             {

@@ -58,8 +58,12 @@ namespace ElleTia.Framework.GraphicExtensions
                     int locX1 = loc_index.X;
                     int locX2 = loc_index.X + width;
 
-                    g.DrawLine(new Pen(col), locX1, locY, locX2, locY);
+                    using (Pen pen = new Pen(col))
+                    {
+                        g.DrawLine(pen, locX1, locY, locX2, locY);
+                    }
                 }
+                fnt.Dispose();
                 return canvasForDraw;
             }
         }

@@ -577,6 +577,7 @@ namespace ElleTia.Framework.GraphicExtensions
             }
 
             this.DrawBitmap(combinedBitmap, layerNumber);
+            combinedBitmap.Dispose();
         }
 
 
@@ -709,6 +710,12 @@ namespace ElleTia.Framework.GraphicExtensions
                 this.bmpBuffer[layer] = new Bitmap(this.bmpBuffer[0].Width, this.bmpBuffer[0].Height);
             }
 
+            // With no layer and no layer 0 to size one by, there is nothing to clear.
+            if (this.bmpBuffer[layer] == null)
+            {
+                return;
+            }
+
             //当該Buffer層にクリアを実施
             using (Graphics g = Graphics.FromImage(this.bmpBuffer[layer]))
             {
@@ -733,6 +740,7 @@ namespace ElleTia.Framework.GraphicExtensions
 
             Bitmap bmp = Graphic2D.Convert2Bitmap(matrix, clut);
             this.DrawBitmap(bmp,layer);
+            bmp.Dispose();
         }
 
         /// <summary>
@@ -872,6 +880,10 @@ namespace ElleTia.Framework.GraphicExtensions
             // created.
             if (vecVoxCoord.Count != num)
             {
+                g.Dispose();
+                bmp.Dispose();
+                myPen.Dispose();
+                act.Dispose();
                 return;
             }
 
@@ -938,6 +950,10 @@ namespace ElleTia.Framework.GraphicExtensions
 
             g.DrawImage(bmp, new Point(0, 0));
 
+            g.Dispose();
+            bmp.Dispose();
+            myPen.Dispose();
+            act.Dispose();
         }
 
         public void DrawVector(float[] poitnsVoxCoord, float[] vecVoxCoord, float vectorLength, CLUTAdapter clut, bool NormalizeVector = false)
@@ -1027,6 +1043,10 @@ namespace ElleTia.Framework.GraphicExtensions
 
             g.DrawImage(bmp, new Point(0, 0));
 
+            g.Dispose();
+            bmp.Dispose();
+            myPen.Dispose();
+            act.Dispose();
         }
 
 
@@ -1080,11 +1100,11 @@ namespace ElleTia.Framework.GraphicExtensions
                 this.bmpBuffer = new List<Bitmap>();
             }
 
-            // A missing layer is created at layer 0's size. When there are no layers at all,
+            // A missing or cleared layer is created at layer 0's size. When there is no layer 0,
             // nothing is drawn.
             if (this.bmpBuffer.Count <= layer)
             {
-                if (this.bmpBuffer.Count > 0)
+                if (this.bmpBuffer.Count > 0 && this.bmpBuffer[0] != null)
                 {
                     while (this.bmpBuffer.Count <= layer)
                     {
@@ -1096,6 +1116,15 @@ namespace ElleTia.Framework.GraphicExtensions
                 {
                     return;
                 }
+            }
+
+            if (this.bmpBuffer[layer] == null && this.bmpBuffer[0] != null)
+            {
+                this.bmpBuffer[layer] = new Bitmap(this.bmpBuffer[0].Width, this.bmpBuffer[0].Height);
+            }
+            else if (this.bmpBuffer[layer] == null)
+            {
+                return;
             }
 
             using (Graphics g = Graphics.FromImage(this.bmpBuffer[layer]))
@@ -1392,6 +1421,11 @@ namespace ElleTia.Framework.GraphicExtensions
 
         public void DrawVectors(float[][] pointsVox, float[][] velocity2d, CLUTAdapter clut, bool NormalizeVector = false,float vectorLength = 5.0f)
         {
+            if (this.graphicsBuffer == null)
+            {
+                this.graphicsBuffer = new Bitmap(ScreenWidth, ScreenHeight);
+            }
+
             using (Graphics g = Graphics.FromImage(graphicsBuffer))
             {
                 float b, e, d;
@@ -1409,13 +1443,14 @@ namespace ElleTia.Framework.GraphicExtensions
                 float targetCanvasTransY = -DrawPositionY * DrawScale;
 
                 // Unlike the list overload, the factor is 1/scale, and the non-normalized length
-                // is divided by vectorLength rather than by the CLUT maximum. graphicsBuffer must
-                // already exist.
+                // is divided by vectorLength rather than by the CLUT maximum.
                 float vectorActSizeScaleX = 1.0f / DrawScale;
                 float vectorActSizeScaleY = 1.0f / DrawScale;
                 int num = pointsVox.Length;
                 if (velocity2d.Length != num)
                 {
+                    myPen.Dispose();
+                    act.Dispose();
                     return;
                 }
 
@@ -1470,6 +1505,8 @@ namespace ElleTia.Framework.GraphicExtensions
 
 
                 }
+                myPen.Dispose();
+                act.Dispose();
             }
 
 
@@ -1565,7 +1602,10 @@ namespace ElleTia.Framework.GraphicExtensions
                     int yy = b_txt.Y + i;
                     int x1 = b_txt.X;
                     int x2 = b_txt.X + barWidth;
-                    g.DrawLine(new Pen(c), x1, yy, x2, yy);
+                    using (Pen pen = new Pen(c))
+                    {
+                        g.DrawLine(pen, x1, yy, x2, yy);
+                    }
 
                 }
 
@@ -1574,6 +1614,7 @@ namespace ElleTia.Framework.GraphicExtensions
                 stp = new Size(e_txt.X - t_txt.X, e_txt.Y - t_txt.Y);
 
             }
+            font.Dispose();
 
             return stp;
         }
@@ -1837,8 +1878,9 @@ namespace ElleTia.Framework.GraphicExtensions
             }
 
             using (Graphics g = Graphics.FromImage(this.graphicsBuffer))
+            using (SolidBrush brush = new SolidBrush(p.Color))
             {
-                g.FillRectangle(new SolidBrush(p.Color), new Rectangle(pictureP1, new Size(pictureP2.X - pictureP1.X, pictureP2.Y - pictureP1.Y)));
+                g.FillRectangle(brush, new Rectangle(pictureP1, new Size(pictureP2.X - pictureP1.X, pictureP2.Y - pictureP1.Y)));
             }
         }
 
@@ -1859,8 +1901,9 @@ namespace ElleTia.Framework.GraphicExtensions
             }
 
             using (Graphics g = Graphics.FromImage(this.graphicsBuffer))
+            using (SolidBrush brush = new SolidBrush(p.Color))
             {
-                g.FillRectangle(new SolidBrush(p.Color), np1[0], np1[1], np2[0] - np1[0], np2[1] - np1[1]);
+                g.FillRectangle(brush, np1[0], np1[1], np2[0] - np1[0], np2[1] - np1[1]);
             }
         }
 
@@ -1874,6 +1917,7 @@ namespace ElleTia.Framework.GraphicExtensions
             Font font = new Font("MS UI Gothic", 9);
             Brush brush = Brushes.Yellow;
             this.DrawString(str, location, font, brush);
+            font.Dispose();
         }
 
         public void DrawString(string str, float[] voxLocation, Brush brush)
@@ -1881,6 +1925,7 @@ namespace ElleTia.Framework.GraphicExtensions
             Font font = new Font("MS UI Gothic", 9);
             float[] pl = GetPictureLocation2D(voxLocation);
             this.DrawString(str, new Point((int)pl[0], (int)pl[1]), font, brush);
+            font.Dispose();
         }
 
         public void DrawStringUpLeft(string str, Font fnt, Brush brush, int marginL = 0, int marginT = 0)

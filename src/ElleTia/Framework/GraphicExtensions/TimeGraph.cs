@@ -203,6 +203,7 @@ namespace ElleTia.Framework.GraphicExtensions
                 return;
             }
             using (Graphics g = Graphics.FromImage(CanvasBase))
+            using (SolidBrush brush = new SolidBrush(p.Color))
             {
                 for (int i = 0; i < points.Count - 1; i++)
                 {
@@ -223,7 +224,7 @@ namespace ElleTia.Framework.GraphicExtensions
                     //Calculate intepolated points
                     foreach (PointF point in GetPoints(quantity, p1, p2))
                     {
-                        g.FillEllipse(new SolidBrush(p.Color), point.X, point.Y, size, size);
+                        g.FillEllipse(brush, point.X, point.Y, size, size);
                     }
                 }
             }
@@ -286,6 +287,7 @@ namespace ElleTia.Framework.GraphicExtensions
                     Point pointLabel = new Point(pointEnd.X + 5, defaultLocationY);
                     g.DrawString(str[i], fnt, b, pointLabel);
                     currentX = pointLabel.X + (int)s.Width + 15;
+                    b.Dispose();
                 }
             }
         }
@@ -304,6 +306,7 @@ namespace ElleTia.Framework.GraphicExtensions
             }
             DrawFrame(p);
             using (Graphics g = Graphics.FromImage(CanvasBase))
+            using (SolidBrush brush = new SolidBrush(p.Color))
             {
                 int markerLength = 5;
 
@@ -322,7 +325,7 @@ namespace ElleTia.Framework.GraphicExtensions
                     SizeF stringSize = g.MeasureString(s, fnt);
                     // X labels are centred under their tick, 5 pixels below the frame.
                     PointF pointS = new PointF(pointStart.X - stringSize.Width * 0.5f, pointStart.Y + 5);
-                    g.DrawString(s, fnt, new SolidBrush(p.Color), pointS);
+                    g.DrawString(s, fnt, brush, pointS);
                 }
 
                 //Axis Y
@@ -339,7 +342,7 @@ namespace ElleTia.Framework.GraphicExtensions
                     // Y labels are right-aligned 5 pixels left of the frame and centred on the
                     // tick.
                     PointF pointS = new PointF(pointStart.X - stringSize.Width - 5, pointStart.Y - stringSize.Height * 0.5f);
-                    g.DrawString(s, fnt, new SolidBrush(p.Color), pointS);
+                    g.DrawString(s, fnt, brush, pointS);
                 }
             }
         }

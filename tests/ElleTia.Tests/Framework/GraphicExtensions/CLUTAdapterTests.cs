@@ -52,7 +52,15 @@ namespace ElleTia.Tests.Framework.GraphicExtensions
         }
 
         [Fact]
-        public void AddColorOutsideTheRangeWidensIt()
+        public void SingleColourPaletteStartsAtThatColour()
+        {
+            var clut = new CLUTAdapter(0, 10, new[] { Color.Red });
+
+            Assert.Equal(Color.Red.ToArgb(), clut.GetColor(0f).ToArgb());
+        }
+
+        [Fact]
+        public void AddColorWidensTheRangeAndOpensAnEmptyOne()
         {
             var clut = new CLUTAdapter(0, 10, ColorPreset.Rainbow);
 
@@ -64,6 +72,14 @@ namespace ElleTia.Tests.Framework.GraphicExtensions
             Assert.Equal(Color.White.ToArgb(), clut.GetColor(20f).ToArgb());
             Assert.Equal(Color.Black.ToArgb(), clut.GetColor(-10f).ToArgb());
             Assert.Equal(Color.Red.ToArgb(), clut.GetColor(10f).ToArgb());
+
+            var empty = new CLUTAdapter(-5, -5, ColorPreset.Rainbow);
+            empty.AddColor(-5, Color.White);
+            Assert.True(empty.Min < empty.Max);
+            var zero = new CLUTAdapter(0, 0, ColorPreset.Rainbow);
+            zero.AddColor(5, Color.White);
+            Assert.Equal(5f, zero.Max, 3);
+            Assert.Equal(Color.White.ToArgb(), zero.GetColor(5f).ToArgb());
         }
 
         [Fact]

@@ -32,6 +32,25 @@ namespace ElleTia.Tests.Framework.GraphicExtensions
             Assert.Equal(Color.Lime.ToArgb(), g2d.graphicsBuffer.GetPixel(60, 60).ToArgb());
         }
 
+        [Fact]
+        public void DrawsOnAMissingOrClearedBufferCreateIt()
+        {
+            var g2d = new Graphic2D();
+            g2d.ChangeScreenSize(50, 50);
+
+            g2d.DrawMatrix(new short[,] { { 1, 1 }, { 1, 1 } }, new CLUTAdapter(0, 1, ColorPreset.Rainbow), 3, 4);
+            Assert.Equal(Color.Red.ToArgb(), g2d.GetCanvasBase().GetPixel(4, 5).ToArgb());
+
+            g2d.DrawVectors(new[] { new float[] { 10, 10 } }, new[] { new float[] { 1, 0 } }, new CLUTAdapter(0, 1, ColorPreset.Rainbow));
+            Assert.Equal(Color.Red.ToArgb(), g2d.graphicsBuffer.GetPixel(11, 10).ToArgb());
+
+            g2d.DrawBitmap(Filled(50, 50, Color.Black), 0);
+            g2d.DrawBitmap(Filled(50, 50, Color.Black), 1);
+            g2d.ClearLayer(1);
+            g2d.DrawCircleOnBMPBuffer(new float[] { 20, 20 }, 5, 1);
+            Assert.Equal(Color.Green.ToArgb(), g2d.GetCanvasBase().GetPixel(15, 20).ToArgb());
+        }
+
         private static Bitmap Filled(int width, int height, Color color)
         {
             var bmp = new Bitmap(width, height);

@@ -63,12 +63,12 @@ namespace KakenhiFigureApp
         /// </summary>
         public void AddColorBar(byte[,] r, byte[,] g, byte[,] b, bool setBW = true)
         {
-            var wid = r.GetLength(0);
-            var hei = r.GetLength(1);
+            var hei = r.GetLength(0);
+            var wid = r.GetLength(1);
 
-            for (int ih = 0; ih < wid; ih++)
+            for (int ih = 0; ih < hei; ih++)
             {
-                for (int iw = 0; iw < hei; iw++)
+                for (int iw = 0; iw < wid; iw++)
                 {
                     var input = new float[]
                     {
@@ -77,10 +77,10 @@ namespace KakenhiFigureApp
                         b[ih, iw]
                     };
 
-                    // This maps position to a fraction from 0 to 1. For example, iw = 3 with hei =
+                    // This maps position to a fraction from 0 to 1. For example, iw = 3 with wid =
                     // 7 gives 3/6 = 0.5.
-                    var ansX = (float)iw / (float)(hei-1);
-                    var ansY = (float)ih / (float)(wid-1);
+                    var ansX = (float)iw / (wid-1);
+                    var ansY = (float)ih / (hei-1);
 
                     TrainerX.TrainingInput.Add(input);
                     TrainerY.TrainingInput.Add(input);
@@ -138,12 +138,12 @@ namespace KakenhiFigureApp
         /// </summary>
         public void AddBmode(byte[,] r, byte[,] g, byte[,] b)
         {
-            var wid = r.GetLength(0);
-            var hei = r.GetLength(1);
+            var hei = r.GetLength(0);
+            var wid = r.GetLength(1);
 
-            for (int ih = 0; ih < wid; ih++)
+            for (int ih = 0; ih < hei; ih++)
             {
-                for (int iw = 0; iw < hei; iw++)
+                for (int iw = 0; iw < wid; iw++)
                 {
                     var input = new float[]
                     {
@@ -166,12 +166,12 @@ namespace KakenhiFigureApp
 
         public void AddColor(byte[,] r, byte[,] g, byte[,] b)
         {
-            var wid = r.GetLength(0);
-            var hei = r.GetLength(1);
+            var hei = r.GetLength(0);
+            var wid = r.GetLength(1);
 
-            for (int ih = 0; ih < wid; ih++)
+            for (int ih = 0; ih < hei; ih++)
             {
-                for (int iw = 0; iw < hei; iw++)
+                for (int iw = 0; iw < wid; iw++)
                 {
                     var input = new float[]
                     {
@@ -233,9 +233,7 @@ namespace KakenhiFigureApp
                     // precision in l.
                     foreach (var inp in TrainingInput)
                     {
-                        var ip1 = ElementCalc[ip].Invoke(inp);
-                        var ip2_ = ElementCalc[ip2].Invoke(inp);
-                        lip += ip1 * ip2_;
+                        lip += ElementCalc[ip].Invoke(inp) * ElementCalc[ip2].Invoke(inp);
                     }
                     l[ip, ip2] = lip;
                 }
@@ -249,9 +247,7 @@ namespace KakenhiFigureApp
                 // paired with an Add to the other.
                 for (int it = 0; it < TrainingInput.Count; it++)
                 {
-                    var tar = ElementCalc[ip].Invoke(TrainingInput[it]);
-                    var ans = TrainingAns[it];
-                    rip += tar * ans;
+                    rip += ElementCalc[ip].Invoke(TrainingInput[it]) * TrainingAns[it];
                 }
                 r[ip] = rip;
             }

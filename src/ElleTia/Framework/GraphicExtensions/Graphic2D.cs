@@ -186,9 +186,9 @@ namespace ElleTia.Framework.GraphicExtensions
             // Keeps the screen center fixed. The visible width in image units is
             // ScreenWidth/DrawScale, and the origin moves by (1-1/r)/2 of it. For example, with a
             // 400 px screen, scale 1 and r=2, the origin moves by 400*0.25 = 100 in image units.
-            float ddeltaR = (1.0f - 1.0f / r) * 0.5f; // 設定したスケール比を実際の値に修正している。
-            float deltaWidth = this.ScreenWidth / this.DrawScale * ddeltaR;
-            float deltaHeight = this.ScreenHeight / this.DrawScale * ddeltaR;
+            float deltaR = (1.0f - 1.0f / r) * 0.5f; // 設定したスケール比を実際の値に修正している。
+            float deltaWidth = this.ScreenWidth / this.DrawScale * deltaR;
+            float deltaHeight = this.ScreenHeight / this.DrawScale * deltaR;
 
             //描画位置を取得する。
             this.DrawPositionX += deltaWidth;
@@ -240,8 +240,8 @@ namespace ElleTia.Framework.GraphicExtensions
             this.DrawPositionY = 0;
 
             //幅と高さの条件により決める。
-            float xscale = (float)this.ScreenWidth / (float)columns;
-            float yscale = (float)this.ScreenHeight / (float)rows;
+            float xscale = (float)this.ScreenWidth / columns;
+            float yscale = (float)this.ScreenHeight / rows;
 
             // The smaller of the two fits is used so the whole columns x rows grid fits on screen
             // with its aspect kept. For an 800x600 screen and a 400x100 grid, the fits are 2 and
@@ -281,16 +281,16 @@ namespace ElleTia.Framework.GraphicExtensions
                 (int)(height * this.DrawScale));
 
             Bitmap canvasTemp = GetCanvasFull();
-            Bitmap mapScrennShot = new Bitmap(rect.Width, rect.Height);
+            Bitmap mapScreenShot = new Bitmap(rect.Width, rect.Height);
 
-            using (Graphics g = Graphics.FromImage(mapScrennShot))
+            using (Graphics g = Graphics.FromImage(mapScreenShot))
             {
-                g.DrawImage(canvasTemp, new Rectangle(0, 0, mapScrennShot.Width, mapScrennShot.Height),
+                g.DrawImage(canvasTemp, new Rectangle(0, 0, mapScreenShot.Width, mapScreenShot.Height),
                     rect,
                     GraphicsUnit.Pixel);
             }
 
-            return mapScrennShot;
+            return mapScreenShot;
         }
 
         /// <summary>
@@ -831,14 +831,14 @@ namespace ElleTia.Framework.GraphicExtensions
         /// <summary>
         /// ピクチャーボックスの座標で矢印を描画する
         /// </summary>
-        /// <param name="poitnsVoxCoord"></param>
+        /// <param name="pointsVoxCoord"></param>
         /// <param name="vecVoxCoord"></param>
-        public void DrawVectors(List<float[]> poitnsVoxCoord, List<float[]> vecVoxCoord, float vectorLength, CLUTAdapter clut, bool NormalizeVector = false)
+        public void DrawVectors(List<float[]> pointsVoxCoord, List<float[]> vecVoxCoord, float vectorLength, CLUTAdapter clut, bool NormalizeVector = false)
         {
             //ノーマライズすると扱いにくいので　vectorLengthを使う。
             //矢印の先端には長さで色付けする。
             //何点はおいても　同数のvectorとだけ合っていたらOK ベクトルは現地座標系
-            if (AvoidAbort.ContainsNull(poitnsVoxCoord, vecVoxCoord, clut))
+            if (AvoidAbort.ContainsNull(pointsVoxCoord, vecVoxCoord, clut))
             {
                 return;
             }
@@ -850,10 +850,9 @@ namespace ElleTia.Framework.GraphicExtensions
 
             Bitmap bmp = new Bitmap(ScreenWidth, ScreenHeight);
             bmp.MakeTransparent();
-            Graphics g;
-            g = Graphics.FromImage(bmp);
+            Graphics g = Graphics.FromImage(bmp);
 
-            float b, e, d;
+            float dx, dy, magnitude;
             int vx0, vy0, vx1, vy1;
             Color c = new System.Drawing.Color();
             //矢印サイズ
@@ -875,7 +874,7 @@ namespace ElleTia.Framework.GraphicExtensions
 
             //ベクトルに対してポイントがない場合はDrawしない。
 
-            int num = poitnsVoxCoord.Count;
+            int num = pointsVoxCoord.Count;
             // Mismatched point and vector counts are dropped silently, after the buffers have been
             // created.
             if (vecVoxCoord.Count != num)
@@ -889,24 +888,24 @@ namespace ElleTia.Framework.GraphicExtensions
 
             for (int i = 0; i < num; i++)
             {
-                b = vecVoxCoord[i][0];
-                e = vecVoxCoord[i][1];
+                dx = vecVoxCoord[i][0];
+                dy = vecVoxCoord[i][1];
 
-                d = (float)Math.Sqrt(b * b + e * e);
+                magnitude = (float)Math.Sqrt(dx * dx + dy * dy);
 
 
                 if (NormalizeVector)
                 {
                     //テストベクトルの場合にはすべて長さ1のベクトルとして扱う。
-                    if (d > 0)
+                    if (magnitude > 0)
                     {
-                        b = 5.0f * b / d * vectorLength;
-                        e = 5.0f * e / d * vectorLength;
+                        dx = 5.0f * dx / magnitude * vectorLength;
+                        dy = 5.0f * dy / magnitude * vectorLength;
                     }
                     else
                     {
-                        b = 0;
-                        e = 0;
+                        dx = 0;
+                        dy = 0;
                     }
                 }
                 else
@@ -914,21 +913,21 @@ namespace ElleTia.Framework.GraphicExtensions
                     // The length is relative to clut.Max; for example, with Max=10 and
                     // vectorLength 1, a component of 10 becomes 10*scale before the 5/scale
                     // factor, giving 50 px.
-                    b = b * 10.0f / (float)clut.Max * vectorLength * this.DrawScale;
-                    e = e * 10.0f / (float)clut.Max * vectorLength * this.DrawScale;
+                    dx = dx * 10.0f / clut.Max * vectorLength * this.DrawScale;
+                    dy = dy * 10.0f / clut.Max * vectorLength * this.DrawScale;
                 }
 
 
-                float voxS0X = poitnsVoxCoord[i][0];
-                float voxS0Y = poitnsVoxCoord[i][1];
+                float voxS0X = pointsVoxCoord[i][0];
+                float voxS0Y = pointsVoxCoord[i][1];
 
 
                 vx0 = (int)(voxS0X * targetCanvasScaleX + targetCanvasTransX);
                 vy0 = (int)(voxS0Y * targetCanvasScaleY + targetCanvasTransY);
-                vx1 = (int)(vx0 + b * vectorActSizeScaleX);
-                vy1 = (int)(vy0 + e * vectorActSizeScaleY);
+                vx1 = (int)(vx0 + dx * vectorActSizeScaleX);
+                vy1 = (int)(vy0 + dy * vectorActSizeScaleY);
 
-                c = clut.GetColor(d);
+                c = clut.GetColor(magnitude);
                 myPen.Color = c;
 
                 g.DrawLine(myPen, vx0, vy0, vx1, vy1);
@@ -956,11 +955,11 @@ namespace ElleTia.Framework.GraphicExtensions
             act.Dispose();
         }
 
-        public void DrawVector(float[] poitnsVoxCoord, float[] vecVoxCoord, float vectorLength, CLUTAdapter clut, bool NormalizeVector = false)
+        public void DrawVector(float[] pointVoxCoord, float[] vecVoxCoord, float vectorLength, CLUTAdapter clut, bool NormalizeVector = false)
         {
             //ノーマライズすると扱いにくいので　vectorLengthを使う。
             //矢印の先端には長さで色付けする。
-            if (AvoidAbort.ContainsNull(poitnsVoxCoord, vecVoxCoord, clut))
+            if (AvoidAbort.ContainsNull(pointVoxCoord, vecVoxCoord, clut))
             {
                 return;
             }
@@ -972,10 +971,9 @@ namespace ElleTia.Framework.GraphicExtensions
 
             Bitmap bmp = new Bitmap(ScreenWidth, ScreenHeight);
             bmp.MakeTransparent();
-            Graphics g;
-            g = Graphics.FromImage(bmp);
+            Graphics g = Graphics.FromImage(bmp);
 
-            float b, e, d;
+            float dx, dy, magnitude;
             int vx0, vy0, vx1, vy1;
             Color c = new System.Drawing.Color();
             //矢印サイズ
@@ -992,43 +990,43 @@ namespace ElleTia.Framework.GraphicExtensions
             float vectorActSizeScaleX = 5.0f / DrawScale;
             float vectorActSizeScaleY = 5.0f / DrawScale;
 
-            b = vecVoxCoord[0];
-            e = vecVoxCoord[1];
+            dx = vecVoxCoord[0];
+            dy = vecVoxCoord[1];
 
-            d = (float)Math.Sqrt(b * b + e * e);
+            magnitude = (float)Math.Sqrt(dx * dx + dy * dy);
 
 
             if (NormalizeVector)
             {
                 //テストベクトルの場合にはすべて長さ1のベクトルとして扱う。
-                if (d > 0)
+                if (magnitude > 0)
                 {
-                    b = 5.0f * b / d * vectorLength;
-                    e = 5.0f * e / d * vectorLength;
+                    dx = 5.0f * dx / magnitude * vectorLength;
+                    dy = 5.0f * dy / magnitude * vectorLength;
                 }
                 else
                 {
-                    b = 0;
-                    e = 0;
+                    dx = 0;
+                    dy = 0;
                 }
             }
             else
             {
-                b = b * 10.0f / (float)clut.Max * vectorLength * this.DrawScale;
-                e = e * 10.0f / (float)clut.Max * vectorLength * this.DrawScale;
+                dx = dx * 10.0f / clut.Max * vectorLength * this.DrawScale;
+                dy = dy * 10.0f / clut.Max * vectorLength * this.DrawScale;
             }
 
 
-            float voxS0X = poitnsVoxCoord[0];
-            float voxS0Y = poitnsVoxCoord[1];
+            float voxS0X = pointVoxCoord[0];
+            float voxS0Y = pointVoxCoord[1];
 
 
             vx0 = (int)(voxS0X * targetCanvasScaleX + targetCanvasTransX);
             vy0 = (int)(voxS0Y * targetCanvasScaleY + targetCanvasTransY);
-            vx1 = (int)(vx0 + b * vectorActSizeScaleX);
-            vy1 = (int)(vy0 + e * vectorActSizeScaleY);
+            vx1 = (int)(vx0 + dx * vectorActSizeScaleX);
+            vy1 = (int)(vy0 + dy * vectorActSizeScaleY);
 
-            c = clut.GetColor(d);
+            c = clut.GetColor(magnitude);
             myPen.Color = c;
 
             g.DrawLine(myPen, vx0, vy0, vx1, vy1);
@@ -1134,8 +1132,8 @@ namespace ElleTia.Framework.GraphicExtensions
 
                 // Drawn in layer pixel coordinates, not screen coordinates, with the corner
                 // rounded to the nearest pixel.
-                voxX = Math.Round((double)(voxelCoord[0] - brushRadius));
-                voxY = Math.Round((double)(voxelCoord[1] - brushRadius));
+                voxX = Math.Round(voxelCoord[0] - brushRadius);
+                voxY = Math.Round(voxelCoord[1] - brushRadius);
 
                 float width = brushRadius * 2;
                 float height = brushRadius * 2;
@@ -1428,7 +1426,7 @@ namespace ElleTia.Framework.GraphicExtensions
 
             using (Graphics g = Graphics.FromImage(graphicsBuffer))
             {
-                float b, e, d;
+                float dx, dy, magnitude;
                 int vx0, vy0, vx1, vy1;
                 Color c = new System.Drawing.Color();
                 //矢印サイズ
@@ -1457,30 +1455,30 @@ namespace ElleTia.Framework.GraphicExtensions
 
                 for (int i = 0; i < num; i++)
                 {
-                    b = velocity2d[i][0];
-                    e = velocity2d[i][1];
+                    dx = velocity2d[i][0];
+                    dy = velocity2d[i][1];
 
-                    d = (float)Math.Sqrt(b * b + e * e);
+                    magnitude = (float)Math.Sqrt(dx * dx + dy * dy);
 
 
                     if (NormalizeVector)
                     {
                         //テストベクトルの場合にはすべて長さ1のベクトルとして扱う。
-                        if (d > 0)
+                        if (magnitude > 0)
                         {
-                            b = 5.0f * b / d * vectorLength;
-                            e = 5.0f * e / d * vectorLength;
+                            dx = 5.0f * dx / magnitude * vectorLength;
+                            dy = 5.0f * dy / magnitude * vectorLength;
                         }
                         else
                         {
-                            b = 0;
-                            e = 0;
+                            dx = 0;
+                            dy = 0;
                         }
                     }
                     else
                     {
-                        b = b * 10.0f / vectorLength * this.DrawScale;
-                        e = e * 10.0f / vectorLength * this.DrawScale;
+                        dx = dx * 10.0f / vectorLength * this.DrawScale;
+                        dy = dy * 10.0f / vectorLength * this.DrawScale;
                     }
 
 
@@ -1490,10 +1488,10 @@ namespace ElleTia.Framework.GraphicExtensions
 
                     vx0 = (int)(voxS0X * targetCanvasScaleX + targetCanvasTransX);
                     vy0 = (int)(voxS0Y * targetCanvasScaleY + targetCanvasTransY);
-                    vx1 = (int)(vx0 + b * vectorActSizeScaleX);
-                    vy1 = (int)(vy0 + e * vectorActSizeScaleY);
+                    vx1 = (int)(vx0 + dx * vectorActSizeScaleX);
+                    vy1 = (int)(vy0 + dy * vectorActSizeScaleY);
 
-                    c = clut.GetColor(d);
+                    c = clut.GetColor(magnitude);
                     myPen.Color = c;
 
 
@@ -1595,7 +1593,7 @@ namespace ElleTia.Framework.GraphicExtensions
 
                 for (int i = 0; i < barHeight; i++)
                 {
-                    float value = (float)clut.Max - k * i;
+                    float value = clut.Max - k * i;
 
                     Color c = clut.GetColor(value);
 

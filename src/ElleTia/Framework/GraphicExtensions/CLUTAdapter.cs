@@ -22,9 +22,9 @@ namespace ElleTia.Framework.GraphicExtensions
             {
                 _max = value;
                 MakeRGBATable();
-                if (lookupTabletest != null)
+                if (shortLookupTable != null)
                 {
-                    lookupTabletest.Clear();
+                    shortLookupTable.Clear();
                 }
             }
         }
@@ -36,9 +36,9 @@ namespace ElleTia.Framework.GraphicExtensions
             {
                 _min = value;
                 MakeRGBATable();
-                if (lookupTabletest != null)
+                if (shortLookupTable != null)
                 {
-                    lookupTabletest.Clear();
+                    shortLookupTable.Clear();
                 }
             }
         }
@@ -53,7 +53,7 @@ namespace ElleTia.Framework.GraphicExtensions
         private Dictionary<float, Color> colorDictionary;
         private Color[] colorList;
 
-        private Dictionary<short, Color> lookupTabletest;
+        private Dictionary<short, Color> shortLookupTable;
 
         /// <summary>
         /// Sums the colour channels of the stops and converts both bounds, so a change of palette,
@@ -134,7 +134,7 @@ namespace ElleTia.Framework.GraphicExtensions
                 if (val < 0) val = 0;
                 if (float.IsNaN(val)) val = 0;
                 // Clamped to 0..1 and then scaled to an index of 0..1023.
-                index = (int)(val * (1024 - 1));
+                index = (int)(val * (BARSIZE - 1));
             }
             return Color.FromArgb(
                 a[index],
@@ -148,18 +148,18 @@ namespace ElleTia.Framework.GraphicExtensions
         /// </summary>
         public Color GetColor(short value)
         {
-            if (lookupTabletest == null)
+            if (shortLookupTable == null)
             {
-                lookupTabletest = new Dictionary<short, Color>();
+                shortLookupTable = new Dictionary<short, Color>();
             }
-            if (lookupTabletest.ContainsKey(value))
+            if (shortLookupTable.ContainsKey(value))
             {
-                return lookupTabletest[value];
+                return shortLookupTable[value];
             }
             else
             {
                 Color col = GetColor((float)value);
-                lookupTabletest.Add(value, col);
+                shortLookupTable.Add(value, col);
                 return col;
             }
         }
@@ -174,7 +174,7 @@ namespace ElleTia.Framework.GraphicExtensions
             // below a Max of 0.
             if (Max <= Min)
             {
-                this.Min = Max - (Max != 0 ? (float)Math.Abs(Max) : 1f) * 0.01f;
+                this.Min = Max - (Max != 0 ? Math.Abs(Max) : 1f) * 0.01f;
             }
             float value01 = (value - _min) / (_max - _min);
             if (float.IsNaN(value01))
@@ -235,7 +235,7 @@ namespace ElleTia.Framework.GraphicExtensions
             // is placed at 0.
             int bin = colorList.Count;
 
-            float binSize = (float)1 / Math.Max(bin - 1, 1);
+            float binSize = 1f / Math.Max(bin - 1, 1);
             colorDictionary = new Dictionary<float, Color>();
             for (int j = 0; j < bin; j++)
             {
@@ -256,8 +256,6 @@ namespace ElleTia.Framework.GraphicExtensions
             g = new int[BARSIZE];
             b = new int[BARSIZE];
             a = new int[BARSIZE];
-
-            colorDictionary.OrderBy(x => x.Key);
 
             for (int i = 0; i < BARSIZE; i++)
             {

@@ -146,7 +146,7 @@ namespace ElleTia.Framework.GraphicExtensions
         /// </summary>
         public PointF[] GetPoints(int quantity, PointF p1, PointF p2)
         {
-            PointF[] toret = new PointF[quantity];
+            PointF[] points = new PointF[quantity];
             float deltaY = p2.Y - p1.Y;
             float deltaX = p2.X - p1.X;
             double slope = (double)(p2.Y - p1.Y) / (p2.X - p1.X);
@@ -163,13 +163,13 @@ namespace ElleTia.Framework.GraphicExtensions
                 // derived from the slope.
                 py = slope == 0 ? 0 : deltaY * (i / quantity);
                 px = slope == 0 ? deltaX * (i / quantity) : py / slope;
-                toret[(int)i] = new PointF(
+                points[(int)i] = new PointF(
                     (float)Math.Round(px) + p1.X,
                     (float)Math.Round(py) + p1.Y
                     );
             }
-            toret[quantity] = p2;
-            return toret;
+            points[quantity] = p2;
+            return points;
         }
 
         /// <summary>
@@ -538,8 +538,8 @@ namespace ElleTia.Framework.GraphicExtensions
                 float remainderMax = max % unit;
                 float remainderMin = min % unit;
                 // Rounds max up to the next multiple of the unit, e.g. 37 becomes 40 with unit 10.
-                graphMax = (float)(max - remainderMax + unit);
-                graphMin = (float)(min - remainderMin);
+                graphMax = max - remainderMax + unit;
+                graphMin = min - remainderMin;
 
                 // For negative min, % truncates toward zero, so the floor is lowered one more unit
                 // to stay below min.
@@ -552,8 +552,8 @@ namespace ElleTia.Framework.GraphicExtensions
                 unit = (float)unitGuess;
                 remainderMax = max % unit;
                 remainderMin = min % unit;
-                graphMax = (float)(max - remainderMax + unit);
-                graphMin = (float)(min - remainderMin);
+                graphMax = max - remainderMax + unit;
+                graphMin = min - remainderMin;
 
                 if (rangeFromZero == false && min < graphMin)
                     graphMin -= unit;
@@ -564,8 +564,8 @@ namespace ElleTia.Framework.GraphicExtensions
                 unit = (float)unitGuess2;
                 remainderMax = max % unit;
                 remainderMin = min % unit;
-                graphMax = (float)(max - remainderMax + unit);
-                graphMin = (float)(min - remainderMin);
+                graphMax = max - remainderMax + unit;
+                graphMin = min - remainderMin;
 
 
                 if (rangeFromZero == false && min < graphMin)
@@ -577,8 +577,8 @@ namespace ElleTia.Framework.GraphicExtensions
                 unit = (float)unitGuess4;
                 remainderMax = max % unit;
                 remainderMin = min % unit;
-                graphMax = (float)(max - remainderMax + unit);
-                graphMin = (float)(min - remainderMin);
+                graphMax = max - remainderMax + unit;
+                graphMin = min - remainderMin;
 
                 if (rangeFromZero == false && min < graphMin)
                     graphMin -= unit;

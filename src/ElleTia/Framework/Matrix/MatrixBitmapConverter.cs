@@ -31,59 +31,59 @@ namespace ElleTia.Framework.Matrix
             {
                 for (int x = 0; x < columns; x++)
                 {
-                    byte q;
-                    byte w;
-                    byte e;
+                    byte red;
+                    byte green;
+                    byte blue;
                     // Values above max clip to 255 and values below min clip to 0.
                     if (r[y, x] > max)
                     {
-                        q = 255;
+                        red = 255;
 
                     }
                     else if (r[y, x] < min)
                     {
-                        q = 0;
+                        red = 0;
                     }
                     else
                     {
-                        q = (byte)((r[y, x] - min) * range);
+                        red = (byte)((r[y, x] - min) * range);
                     }
 
 
                     if (g[y, x] > max)
                     {
-                        w = 255;
+                        green = 255;
 
                     }
                     else if (g[y, x] < min)
                     {
-                        w = 0;
+                        green = 0;
                     }
                     else
                     {
-                        w = (byte)((g[y, x] - min) * range);
+                        green = (byte)((g[y, x] - min) * range);
                     }
 
 
                     if (b[y, x] > max)
                     {
-                        e = 255;
+                        blue = 255;
 
                     }
                     else if (b[y, x] < min)
                     {
-                        e = 0;
+                        blue = 0;
                     }
                     else
                     {
-                        e = (byte)((b[y, x] - min) * range);
+                        blue = (byte)((b[y, x] - min) * range);
                     }
 
                     // Red goes to offset 2 and blue to offset 0 because of the B, G, R memory
                     // order. The fourth byte stays 0 and is ignored by Format32bppRgb.
-                    all_bytes[(x + y * columns) * 4] = e;
-                    all_bytes[(x + y * columns) * 4 + 1] = w;
-                    all_bytes[(x + y * columns) * 4 + 2] = q;
+                    all_bytes[(x + y * columns) * 4] = blue;
+                    all_bytes[(x + y * columns) * 4 + 1] = green;
+                    all_bytes[(x + y * columns) * 4 + 2] = red;
 
 
                 }
@@ -124,10 +124,10 @@ namespace ElleTia.Framework.Matrix
                 Bitmap bm = new Bitmap(columns, rows, PixelFormat.Format32bppRgb);
 
 
-                BitmapData bm_data_Q = bm.LockBits(new Rectangle(0, 0, columns, rows), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
-                Marshal.Copy(all_bytes, 0, bm_data_Q.Scan0, all_bytes.Length);
+                BitmapData bm_data = bm.LockBits(new Rectangle(0, 0, columns, rows), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
+                Marshal.Copy(all_bytes, 0, bm_data.Scan0, all_bytes.Length);
 
-                bm.UnlockBits(bm_data_Q);
+                bm.UnlockBits(bm_data);
 
                 return bm;
 
@@ -149,10 +149,10 @@ namespace ElleTia.Framework.Matrix
             Bitmap bm = new Bitmap(columns, rows, PixelFormat.Format32bppRgb);
 
 
-            BitmapData bm_data_Q = bm.LockBits(new Rectangle(0, 0, columns, rows), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
-            Marshal.Copy(matrix, 0, bm_data_Q.Scan0, matrix.Length);
+            BitmapData bm_data = bm.LockBits(new Rectangle(0, 0, columns, rows), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
+            Marshal.Copy(matrix, 0, bm_data.Scan0, matrix.Length);
 
-            bm.UnlockBits(bm_data_Q);
+            bm.UnlockBits(bm_data);
 
             return bm;
 
@@ -166,8 +166,8 @@ namespace ElleTia.Framework.Matrix
         public static Bitmap ConvertToBitmap(short[,] matrix)
         {
             // Stretches the matrix's own value range to 0..255. An empty matrix throws in Max.
-            short max = (TypeExtensions.Max(matrix));
-            short min = (TypeExtensions.Min(matrix));
+            short max = TypeExtensions.Max(matrix);
+            short min = TypeExtensions.Min(matrix);
 
             return ConvertToBitmap(matrix, max, min);
         }
@@ -186,8 +186,8 @@ namespace ElleTia.Framework.Matrix
             }
 
             // Enumerable.Max throws on an empty array.
-            short max = (Enumerable.Max(matrix));
-            short min = (Enumerable.Min(matrix));
+            short max = Enumerable.Max(matrix);
+            short min = Enumerable.Min(matrix);
 
             return ConvertToBitmap(matrix, rows, columns, max, min);
         }
@@ -206,7 +206,7 @@ namespace ElleTia.Framework.Matrix
                 return new Bitmap(columns, rows);
             }
 
-            byte[] all_bytes_Q = new byte[rows * columns * 4];
+            byte[] all_bytes = new byte[rows * columns * 4];
             float range = 255.0f / (max - min);
             for (int i = 0; i < matrix.Length; i++)
             {
@@ -218,34 +218,34 @@ namespace ElleTia.Framework.Matrix
                 // --> 255 Scale(Caution !!)
 
 
-                byte temp;
+                byte grey;
                 // max and min may be narrower than the data, so values outside are clipped.
                 if (matrix[i] > max)
                 {
-                    temp = 255;
+                    grey = 255;
 
                 }
                 else if (matrix[i] < min)
                 {
-                    temp = 0;
+                    grey = 0;
                 }
                 else
                 {
-                    temp = (byte)((matrix[i] - min) * range);
+                    grey = (byte)((matrix[i] - min) * range);
                 }
 
 
 
                 // The same value in B, G and R gives grey.
-                all_bytes_Q[i * 4] = temp;
-                all_bytes_Q[i * 4 + 1] = temp;
-                all_bytes_Q[i * 4 + 2] = temp;
+                all_bytes[i * 4] = grey;
+                all_bytes[i * 4 + 1] = grey;
+                all_bytes[i * 4 + 2] = grey;
 
 
             }
 
 
-            return ConvertToBitmap(all_bytes_Q, rows, columns);
+            return ConvertToBitmap(all_bytes, rows, columns);
 
 
         }
@@ -257,35 +257,35 @@ namespace ElleTia.Framework.Matrix
 
             byte[] all_bytes = new byte[rows * columns * 4];
 
-            float max = (TypeExtensions.Max(matrix));
-            float min = (TypeExtensions.Min(matrix));
+            float max = TypeExtensions.Max(matrix);
+            float min = TypeExtensions.Min(matrix);
 
             // max equal to min makes the scale infinite.
-            float range = 255.0f / (float)(max - min);
+            float range = 255.0f / (max - min);
 
             for (int y = 0; y < rows; y++)
             {
                 for (int x = 0; x < columns; x++)
                 {
-                    byte q;
+                    byte grey;
 
                     if (matrix[y, x] > max)
                     {
-                        q = 255;
+                        grey = 255;
 
                     }
                     else if (matrix[y, x] < min)
                     {
-                        q = 0;
+                        grey = 0;
                     }
                     else
                     {
-                        q = (byte)((matrix[y, x] - min) * range);
+                        grey = (byte)((matrix[y, x] - min) * range);
                     }
 
-                    all_bytes[(x + y * columns) * 4] = q;
-                    all_bytes[(x + y * columns) * 4 + 1] = q;
-                    all_bytes[(x + y * columns) * 4 + 2] = q;
+                    all_bytes[(x + y * columns) * 4] = grey;
+                    all_bytes[(x + y * columns) * 4 + 1] = grey;
+                    all_bytes[(x + y * columns) * 4 + 2] = grey;
 
 
                 }
@@ -354,10 +354,10 @@ namespace ElleTia.Framework.Matrix
             {
                 Bitmap bm = new Bitmap(columns, rows);
 
-                BitmapData bm_data_Q = bm.LockBits(new Rectangle(0, 0, columns, rows), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
-                Marshal.Copy(all_bytes, 0, bm_data_Q.Scan0, all_bytes.Length);
+                BitmapData bm_data = bm.LockBits(new Rectangle(0, 0, columns, rows), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+                Marshal.Copy(all_bytes, 0, bm_data.Scan0, all_bytes.Length);
 
-                bm.UnlockBits(bm_data_Q);
+                bm.UnlockBits(bm_data);
 
                 return bm;
 
@@ -467,10 +467,10 @@ namespace ElleTia.Framework.Matrix
                 Bitmap bm = new Bitmap(columns, rows, PixelFormat.Format32bppRgb);
 
 
-                BitmapData bm_data_Q = bm.LockBits(new Rectangle(0, 0, columns, rows), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
-                Marshal.Copy(all_bytes, 0, bm_data_Q.Scan0, all_bytes.Length);
+                BitmapData bm_data = bm.LockBits(new Rectangle(0, 0, columns, rows), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
+                Marshal.Copy(all_bytes, 0, bm_data.Scan0, all_bytes.Length);
 
-                bm.UnlockBits(bm_data_Q);
+                bm.UnlockBits(bm_data);
 
                 return bm;
 
@@ -502,13 +502,9 @@ namespace ElleTia.Framework.Matrix
             {
                 (byte[,], byte[,], byte[,]) RGB = ConvertToRGB(bmps[j]);
 
-                byte[,] rr = RGB.Item1;
-                byte[,] gg = RGB.Item2;
-                byte[,] bb = RGB.Item3;
-
-                listR.Add(rr);
-                listG.Add(gg);
-                listB.Add(bb);
+                listR.Add(RGB.Item1);
+                listG.Add(RGB.Item2);
+                listB.Add(RGB.Item3);
 
             }
 

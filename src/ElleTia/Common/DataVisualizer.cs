@@ -13,7 +13,7 @@ namespace ElleTia.Common
         private static string VisualizerPath = System.Environment.GetEnvironmentVariable("ELLETIA_VISUALIZER") ?? @"F:\Repository\UTLILITY\dataVisualizer\DataVisualizer.exe";
         private static string GraphVisualizePath= System.Environment.GetEnvironmentVariable("ELLETIA_GRAPHVISUALIZER") ?? @"C:\Users\melvelio\source\repos\DataVisualizer\GraphVisualizer\bin\Release\GraphVisualizer.exe";
 
-        private static string Channnel = "DebugChannel";
+        private static string Channel = "DebugChannel";
 
         public static void Visualize(float[,] matrix)
         {

@@ -37,11 +37,11 @@ namespace ElleTia.Framework
             // Example: 3725 gives 5 s, then (3720 % 3600) / 60 = 2 min, then 3718 / 3600 = 1 h, so
             // "1h2m5s".
             int remainedseconds = sec % 60;
-            int remainedminites = (sec - remainedseconds) % 3600;
-            remainedminites /= 60;
-            int hour = (sec -remainedminites- remainedseconds) / 3600;
+            int remainedminutes = (sec - remainedseconds) % 3600;
+            remainedminutes /= 60;
+            int hour = (sec -remainedminutes- remainedseconds) / 3600;
 
-            return hour.ToString() + "h" + remainedminites.ToString() + "m" + remainedseconds.ToString() + "s";
+            return hour.ToString() + "h" + remainedminutes.ToString() + "m" + remainedseconds.ToString() + "s";
         }
 
 

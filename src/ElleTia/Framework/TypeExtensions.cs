@@ -116,13 +116,13 @@ namespace ElleTia.Framework
         /// </summary>
         public static bool IsInTheMatrix<T>(this T[,][,] matrix, int x, int y, int z, int t)
         {
-            int slices = matrix.GetLength(0);
-            int phase = matrix.GetLength(1);
+            int phases = matrix.GetLength(0);
+            int slices = matrix.GetLength(1);
             int rows = matrix[0, 0].GetLength(0);
             int columns = matrix[0, 0].GetLength(1);
 
 
-            if (x >= 0 && x < columns && y >= 0 && y < rows && z >= 0 && z < phase && t >= 0 && t < slices)
+            if (x >= 0 && x < columns && y >= 0 && y < rows && z >= 0 && z < slices && t >= 0 && t < phases)
             {
                 return true;
             }

@@ -23,13 +23,13 @@ namespace ElleTia.Framework.Filtering
                 xCoords[k] = curve[k][0];
                 yCoords[k] = curve[k][1];
             }
-            float[] smothedX = GaussianSmoothing(xCoords, sigma);
-            float[] smothedY = GaussianSmoothing(yCoords, sigma);
+            float[] smoothedX = GaussianSmoothing(xCoords, sigma);
+            float[] smoothedY = GaussianSmoothing(yCoords, sigma);
             List<float[]> retVal = new List<float[]>();
-            for (int k = 0; k < smothedX.Length; k++)
+            for (int k = 0; k < smoothedX.Length; k++)
             {
                 // The output holds new arrays, and the input points are left unchanged.
-                retVal.Add(new float[] { smothedX[k], smothedY[k] });
+                retVal.Add(new float[] { smoothedX[k], smoothedY[k] });
             }
             return retVal;
         }
@@ -52,13 +52,13 @@ namespace ElleTia.Framework.Filtering
                 yCoords[k] = curve[k][1];
                 zCoords[k] = curve[k][2];
             }
-            float[] smothedX = GaussianSmoothing(xCoords, sigma);
-            float[] smothedY = GaussianSmoothing(yCoords, sigma);
-            float[] smothedZ = GaussianSmoothing(zCoords, sigma);
+            float[] smoothedX = GaussianSmoothing(xCoords, sigma);
+            float[] smoothedY = GaussianSmoothing(yCoords, sigma);
+            float[] smoothedZ = GaussianSmoothing(zCoords, sigma);
             List<float[]> retVal = new List<float[]>();
-            for (int k = 0; k < smothedX.Length; k++)
+            for (int k = 0; k < smoothedX.Length; k++)
             {
-                retVal.Add(new float[] { smothedX[k], smothedY[k], smothedZ[k] });
+                retVal.Add(new float[] { smoothedX[k], smoothedY[k], smoothedZ[k] });
             }
             return retVal;
         }
